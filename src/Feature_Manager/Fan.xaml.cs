@@ -5,7 +5,7 @@ using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using UC_Dynamic;
+using Feature_Manager.UC_Dynamic;
 using static NamedPipeClientLib.NativeNamedPipeClient;
 
 namespace Feature_Manager
@@ -283,10 +283,10 @@ namespace Feature_Manager
 			{
 				Grid uxContentGrid = (uxCPU_Grid.Children[i] as Grid);
 				Slider uxVRMCore = (uxContentGrid.Children[1] as Slider);
-				fan += uxVRMCore.Value + ";";
+				fan += Math.Round(uxVRMCore.Value) + ";";
 				uxContentGrid = (uxGPU_Grid.Children[i] as Grid);
                 uxVRMCore = (uxContentGrid.Children[1] as Slider);
-				gpu += uxVRMCore.Value + ";";
+				gpu += Math.Round(uxVRMCore.Value) + ";";
             }
 			gpu = gpu.TrimEnd(';');
 			// Builds 12 values in the same order that LoadUserFan reads: six CPU values each

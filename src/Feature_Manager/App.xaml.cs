@@ -25,9 +25,9 @@ namespace Feature_Manager
 		/// This is the full path including the hive. WriteRegistry below takes the root separately
 		/// and uses the relative path.
 		/// </summary>
-		public static string __TEMP_FOLDER_PATH__ = @"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\PELRAVEL\Feature Manager\Component\Base Module\User Scenario";
+		public static string UserScenarioRegistryPath = @"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\PELRAVEL\Feature Manager\Component\Base Module\User Scenario";
 
-        public static string __TEMP_FOLDER_PATH_Service_ = @"SOFTWARE\Wow6432Node\PELRAVEL\Feature Manager\Component\Base Module\User Scenario";
+        public static string UserScenarioSubKey = @"SOFTWARE\Wow6432Node\PELRAVEL\Feature Manager\Component\Base Module\User Scenario";
 
         public static bool isNewEC = false;
 
@@ -46,14 +46,14 @@ namespace Feature_Manager
             {
                 string assemblyLocation = Assembly.GetEntryAssembly().Location;
                 FileSystemInfo fileInfo = new FileInfo(assemblyLocation);
-                string mutextName = fileInfo.Name.Replace(".exe", "");
-                bool mutexOwernship;
-                mutex = new Mutex(true, mutextName, out mutexOwernship);
-                if (mutexOwernship)
+                string mutexName = fileInfo.Name.Replace(".exe", "");
+                bool mutexOwnership;
+                mutex = new Mutex(true, mutexName, out mutexOwnership);
+                if (mutexOwnership)
                 {
                     mutex.ReleaseMutex();
                 }
-                return !mutexOwernship;
+                return !mutexOwnership;
             }
         }
 
@@ -102,9 +102,7 @@ namespace Feature_Manager
             // A WMI major version above 1 marks the new EC.
             isNewEC = NativeNamedPipeClient.WMI2.WmiMajorVersion > 1;
 
-            string temp = System.Environment.UserName;
-
-            HookName = CleanInput (temp);
+            HookName = CleanInput(System.Environment.UserName);
 
             if (string.IsNullOrWhiteSpace(HookName)) {
 
@@ -119,7 +117,7 @@ namespace Feature_Manager
             ProcessStartInfo serviceStartInfo = new ProcessStartInfo();
             serviceStartInfo.FileName = path;
             serviceStartInfo.Arguments = "/disable";
-            string str = NativeNamedPipeClient.RunExecutableByService(serviceStartInfo, out exit_code_st, out isTimeOut_st);
+            NativeNamedPipeClient.RunExecutableByService(serviceStartInfo, out exit_code_st, out isTimeOut_st);
 
 
             // When not admin, the service starts this exe with HookName as its only argument, and
@@ -131,7 +129,7 @@ namespace Feature_Manager
                 ProcessStartInfo selfStartInfo = new ProcessStartInfo();
                 selfStartInfo.FileName = args[0];
                 selfStartInfo.Arguments = HookName;
-                string result = NativeNamedPipeClient.RunExecutableByService(selfStartInfo, out exit_code, out isTimeOut);
+                NativeNamedPipeClient.RunExecutableByService(selfStartInfo, out exit_code, out isTimeOut);
                 this.Shutdown();
             }
             else
@@ -146,11 +144,11 @@ namespace Feature_Manager
                     {
                         // The value named by HookName is set to "1" when another instance is
                         // running, so this one exits. Otherwise it is set to "0".
-                        NativeNamedPipeClient.WriteRegistry(NativeNamedPipeClient.RegistryRoot.LocalMachine, __TEMP_FOLDER_PATH_Service_, HookName, "1");
+                        NativeNamedPipeClient.WriteRegistry(NativeNamedPipeClient.RegistryRoot.LocalMachine, UserScenarioSubKey, HookName, "1");
                         Shutdown();
                     }
                     else
-                        NativeNamedPipeClient.WriteRegistry(NativeNamedPipeClient.RegistryRoot.LocalMachine, __TEMP_FOLDER_PATH_Service_, HookName, "0");
+                        NativeNamedPipeClient.WriteRegistry(NativeNamedPipeClient.RegistryRoot.LocalMachine, UserScenarioSubKey, HookName, "0");
 
                 }
                 else
@@ -158,11 +156,11 @@ namespace Feature_Manager
 
                     if (IsAlreadyRunning)
                     {
-                        NativeNamedPipeClient.WriteRegistry(NativeNamedPipeClient.RegistryRoot.LocalMachine, __TEMP_FOLDER_PATH_Service_, HookName, "1");
+                        NativeNamedPipeClient.WriteRegistry(NativeNamedPipeClient.RegistryRoot.LocalMachine, UserScenarioSubKey, HookName, "1");
                         Shutdown();
                     }
                     else
-                        NativeNamedPipeClient.WriteRegistry(NativeNamedPipeClient.RegistryRoot.LocalMachine, __TEMP_FOLDER_PATH_Service_, HookName, "0");
+                        NativeNamedPipeClient.WriteRegistry(NativeNamedPipeClient.RegistryRoot.LocalMachine, UserScenarioSubKey, HookName, "0");
 
                 }
 

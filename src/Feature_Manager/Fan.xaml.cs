@@ -54,11 +54,9 @@ namespace Feature_Manager
 			// units, so this ratio is the display scale. For example, a 3840-wide screen at 200%
 			// gives 1920 / 2, so the window is 850 units wide.
 			double ScreenWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
-			double ScreenHeight = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
 			double CurrentWidth = System.Windows.SystemParameters.PrimaryScreenWidth;
 			double CurrentHeight = System.Windows.SystemParameters.PrimaryScreenHeight;
 			double UIScreenRatioWidth = ScreenWidth / CurrentWidth;
-			double UIScreenRatioHeight = ScreenHeight / CurrentHeight;
 			double width = 850 * (ScreenWidth / 1920) / UIScreenRatioWidth;
 			// Height is scaled by the width ratio so the window keeps its 850:390 proportion.
 			double height = 390 * (ScreenWidth / 1920) / UIScreenRatioWidth;
@@ -97,10 +95,10 @@ namespace Feature_Manager
 		{
 			// Maximum is set before Value because Slider coerces Value into its current range.
 			// With the default maximum of 10, a larger stored value would be clipped.
-			uxSlider1.Maximum = RegeditValue("GPU_VRAM_Maximum");
-			uxSlider.Maximum = RegeditValue("GPU_Core_Maximum");
-			uxSlider.Value = RegeditValue("High_GPU_Core");
-			uxSlider1.Value = RegeditValue("High_GPU_VRAM");
+			uxVRAMSlider.Maximum = RegeditValue("GPU_VRAM_Maximum");
+			uxCoreSlider.Maximum = RegeditValue("GPU_Core_Maximum");
+			uxCoreSlider.Value = RegeditValue("High_GPU_Core");
+			uxVRAMSlider.Value = RegeditValue("High_GPU_VRAM");
 		}
 		private void LoadUserFan()
 		{
@@ -123,7 +121,7 @@ namespace Feature_Manager
 			{
 				registryTemp = "";
 			}
-			checkStatus(registryTemp, registryFan);
+			ShowFanCurve(registryTemp, registryFan);
 		}
 		private string[] changeTemp(string temp)
 		{
@@ -192,7 +190,7 @@ namespace Feature_Manager
 			}
 			return returnTemp;
 		}
-		private void checkStatus(string temp, string userFan)
+		private void ShowFanCurve(string temp, string userFan)
 		{
 			string[] tempArr = changeTemp(temp);
 			string[] userFanArr = userFan.Split(';');
@@ -258,13 +256,13 @@ namespace Feature_Manager
 			{
 				registryTemp = "";
 			}
-			checkStatus(registryTemp, registryFan);
+			ShowFanCurve(registryTemp, registryFan);
 			if (supportGPU)
 			{
-				uxSlider1.Maximum = RegeditValue("GPU_VRAM_Maximum");
-				uxSlider.Maximum = RegeditValue("GPU_Core_Maximum");
-				uxSlider.Value = RegeditValue("GPU_Core_Preset");
-				uxSlider1.Value = RegeditValue("GPU_VRAM_Preset");
+				uxVRAMSlider.Maximum = RegeditValue("GPU_VRAM_Maximum");
+				uxCoreSlider.Maximum = RegeditValue("GPU_Core_Maximum");
+				uxCoreSlider.Value = RegeditValue("GPU_Core_Preset");
+				uxVRAMSlider.Value = RegeditValue("GPU_VRAM_Preset");
 			}
 		}
 		private void UxDiscardBtn_Click(object sender, RoutedEventArgs e)
@@ -282,65 +280,65 @@ namespace Feature_Manager
 			for (int i = 0; i < 6; i++)
 			{
 				Grid uxContentGrid = (uxCPU_Grid.Children[i] as Grid);
-				Slider uxVRMCore = (uxContentGrid.Children[1] as Slider);
-				fan += Math.Round(uxVRMCore.Value) + ";";
+				Slider slider = (uxContentGrid.Children[1] as Slider);
+				fan += Math.Round(slider.Value) + ";";
 				uxContentGrid = (uxGPU_Grid.Children[i] as Grid);
-                uxVRMCore = (uxContentGrid.Children[1] as Slider);
-				gpu += Math.Round(uxVRMCore.Value) + ";";
+                slider = (uxContentGrid.Children[1] as Slider);
+				gpu += Math.Round(slider.Value) + ";";
             }
 			gpu = gpu.TrimEnd(';');
 			// Builds 12 values in the same order that LoadUserFan reads: six CPU values each
 			// followed by ';', then six GPU values with the last ';' removed.
 			string value = fan + gpu; 
-			bool ConnDriverSvc = NativeNamedPipeClient.ConnectNamedPipeServer(IntPtr.Zero);
-			bool result = NativeNamedPipeClient.WriteRegistry(RegistryRoot.HKLM, "SOFTWARE\\WOW6432Node\\PELRAVEL\\Feature Manager\\Component\\Base Module\\Scenario", "High_Fan", value);
+			NativeNamedPipeClient.ConnectNamedPipeServer(IntPtr.Zero);
+			NativeNamedPipeClient.WriteRegistry(RegistryRoot.HKLM, "SOFTWARE\\WOW6432Node\\PELRAVEL\\Feature Manager\\Component\\Base Module\\Scenario", "High_Fan", value);
 			// The GPU values are written even when GPU support is off, using whatever the sliders
 			// hold.
-			result = NativeNamedPipeClient.WriteRegistry(RegistryRoot.HKLM, "SOFTWARE\\WOW6432Node\\PELRAVEL\\Feature Manager\\Component\\Base Module\\Scenario", "High_GPU_Core", uxSlider.Value.ToString());
-			result = NativeNamedPipeClient.WriteRegistry(RegistryRoot.HKLM, "SOFTWARE\\WOW6432Node\\PELRAVEL\\Feature Manager\\Component\\Base Module\\Scenario", "High_GPU_VRAM", uxSlider1.Value.ToString());
+			NativeNamedPipeClient.WriteRegistry(RegistryRoot.HKLM, "SOFTWARE\\WOW6432Node\\PELRAVEL\\Feature Manager\\Component\\Base Module\\Scenario", "High_GPU_Core", uxCoreSlider.Value.ToString());
+			NativeNamedPipeClient.WriteRegistry(RegistryRoot.HKLM, "SOFTWARE\\WOW6432Node\\PELRAVEL\\Feature Manager\\Component\\Base Module\\Scenario", "High_GPU_VRAM", uxVRAMSlider.Value.ToString());
 			Close();
 		}
 		private void UxCoreRight_Click(object sender, RoutedEventArgs e)
 		{
-			if (uxSlider.Value >= uxSlider.Maximum)
+			if (uxCoreSlider.Value >= uxCoreSlider.Maximum)
 			{
 				return;
 			}
-			uxSlider.Value++;
+			uxCoreSlider.Value++;
 		}
 
 		private void UxCoreLeft_Click(object sender, RoutedEventArgs e)
 		{
-			if (uxSlider.Value <= 0)
+			if (uxCoreSlider.Value <= 0)
 			{
 				return;
 			}
-			uxSlider.Value--;
+			uxCoreSlider.Value--;
 		}
 
 		private void UxVRAMLeft_Click(object sender, RoutedEventArgs e)
 		{
-			if (uxSlider1.Value <= 0)
+			if (uxVRAMSlider.Value <= 0)
 			{
 				return;
 			}
-			uxSlider1.Value--;
+			uxVRAMSlider.Value--;
 		}
 
-		private void UxVRAVRight_Click(object sender, RoutedEventArgs e)
+		private void UxVRAMRight_Click(object sender, RoutedEventArgs e)
 		{
-			if (uxSlider1.Value >= uxSlider1.Maximum)
+			if (uxVRAMSlider.Value >= uxVRAMSlider.Maximum)
 			{
 				return;
 			}
-			uxSlider1.Value++;
+			uxVRAMSlider.Value++;
 		}
 
 		private void UxOKBtn_Click(object sender, RoutedEventArgs e)
 		{
-			bool ConnDriverSvc = NativeNamedPipeClient.ConnectNamedPipeServer(IntPtr.Zero);
+			NativeNamedPipeClient.ConnectNamedPipeServer(IntPtr.Zero);
 			// Stores "1" so the constructor hides the warning the next time the window opens.
-			bool result = NativeNamedPipeClient.WriteRegistry(RegistryRoot.HKLM, "SOFTWARE\\WOW6432Node\\PELRAVEL\\Feature Manager\\Component\\Base Module\\GeneralSetting", "Warning", "1");
+			NativeNamedPipeClient.WriteRegistry(RegistryRoot.HKLM, "SOFTWARE\\WOW6432Node\\PELRAVEL\\Feature Manager\\Component\\Base Module\\GeneralSetting", "Warning", "1");
 			uxWarningGrid.Visibility = Visibility.Collapsed;
         }
 	}

@@ -44,11 +44,9 @@ namespace Feature_Manager
 		{
 			
 			double screenWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
-            double screenHeight = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
             double WPFScreenWidth = System.Windows.SystemParameters.PrimaryScreenWidth;
             double WPFScreenHeight = System.Windows.SystemParameters.PrimaryScreenHeight;
             double scaleX = screenWidth / WPFScreenWidth;
-            double scaleY = screenHeight / WPFScreenHeight;
 
             // Size follows the physical width over 1920, divided by the DPI scale to get WPF
             // units. A 3840 px screen at 200% gives scaleX 2, so x = 490*2/2 = 490. Height also

@@ -28,7 +28,7 @@ namespace Feature_Manager
             set
             {
                 vgaType = value;
-                loadCurrentXMLFile();
+                ShowVGATypeText();
             }
         }
         public bool New_GPU_Switch
@@ -60,22 +60,16 @@ namespace Feature_Manager
                 if (!New_GPU_Switch)
                     return;
 
-                string String_GPU_Switch2, String_GPU_Switch1, msHybrid;
                 switch (currentGPU_Switch_Status)
                 {
                     case 2:
-                        String_GPU_Switch2 = (string)TryFindResource("stingIntegrated2");
-                        String_GPU_Switch1 = (string)TryFindResource("stingIntegrated1");
-                        lbl_gw_content.Text = String_GPU_Switch1 + "\n" + String_GPU_Switch2;
+                        lbl_gw_content.Text = (string)TryFindResource("stingIntegrated1") + "\n" + (string)TryFindResource("stingIntegrated2");
                         break;
                     case 0:
-                        msHybrid = (string)TryFindResource("MSHybridItem");
-                        lbl_gw_content.Text = msHybrid;
+                        lbl_gw_content.Text = (string)TryFindResource("MSHybridItem");
                         break;
                     case 1:
-                        String_GPU_Switch1 = (string)TryFindResource("String_GPU_Switch1");
-                        String msDiscrete = (string)TryFindResource("DiscreteItem");
-                        lbl_gw_content.Text = msDiscrete + " " + String_GPU_Switch1;
+                        lbl_gw_content.Text = (string)TryFindResource("DiscreteItem") + " " + (string)TryFindResource("String_GPU_Switch1");
                         break;
                 }
             }
@@ -99,11 +93,9 @@ namespace Feature_Manager
         private void SizeChange()
         {
             double screenWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
-            double screenHeight = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
             double WPFScreenWidth = System.Windows.SystemParameters.PrimaryScreenWidth;
             double WPFScreenHeight = System.Windows.SystemParameters.PrimaryScreenHeight;
             double scaleX = screenWidth / WPFScreenWidth;
-            double scaleY = screenHeight / WPFScreenHeight;
 
             // At 1920 px with 150% scaling, scaleX is 1.5, so x = 600/1.5 = 400 and y = 260/1.5 ≈
             // 173 units, centred on the primary screen.
@@ -123,17 +115,15 @@ namespace Feature_Manager
             Close();
         }
 
-		private void loadCurrentXMLFile()
+		private void ShowVGATypeText()
 		{
 			if (VGAType)
 			{   //MSHYBRID
-				string Mshybrid = (string)TryFindResource("MSHybridItem");
-				lbl_gw_content.Text = Mshybrid;
+				lbl_gw_content.Text = (string)TryFindResource("MSHybridItem");
 			}
 			else
 			{//DiscretetGPU
-				string DiscretetGPU = (string)TryFindResource("DiscreteItem");
-				lbl_gw_content.Text = DiscretetGPU;
+				lbl_gw_content.Text = (string)TryFindResource("DiscreteItem");
 			}
 
 
